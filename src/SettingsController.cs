@@ -145,7 +145,7 @@ public class SettingsController : MonoBehaviour {
     }
 
     public void OnSkiptonextround() {
-        GameController.GameController.Instance.SkipWait();
+        GameController.Instance.SkipWait();
     }
 
     public void OnToggleHUD() {

@@ -2,7 +2,7 @@ namespace Inventory
 {
     using UnityEngine;
     using UnityEngine.UIElements;
-    using Hover;
+    using static Hover;
 
     /* The Item class extends from ScriptableObject.
      * ScriptableObjects are very similar to GameObjects, 

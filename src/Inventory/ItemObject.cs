@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Inventory
 {
-    using Hover;
+    using static Hover;
     
     
     /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GameController;
+using static GameController;
 using UnityEngine;
 using UnityEngine.UIElements;
 
@@ -61,11 +61,11 @@ namespace UI
 
             // Only Easy and Medium offer respawn. Every other difficulty shows the fixed message
             // and disables the button.
-            if (respawnMsgs.ContainsKey(GameController.GameController.Difficulty))
+            if (respawnMsgs.ContainsKey(GameController.Difficulty))
             {
-                respawnMsg.text = respawnMsgs[GameController.GameController.Difficulty];
+                respawnMsg.text = respawnMsgs[GameController.Difficulty];
                 // Binds Respawn on the health manager that is current when the screen is shown.
-                btnRespawn.clicked += GameController.GameController.playerHealthManager.Respawn;
+                btnRespawn.clicked += GameController.playerHealthManager.Respawn;
             }
             else
             {
