@@ -1,0 +1,44 @@
+// The host's side of the uGUI and text components: clicks, slides and the printed screen.
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+
+internal static class Ugui
+{
+    static T Live<T>(string objectName) where T : Component =>
+        Engine.LiveComponents<T>().OfType<T>().FirstOrDefault(c => c.gameObject.name == objectName);
+
+    internal static bool Click(string objectName)
+    {
+        var button = Live<UnityEngine.UI.Button>(objectName);
+        if (button != null) {
+            button.onClick.Invoke();
+            return true;
+        }
+        var toggle = Live<UnityEngine.UI.Toggle>(objectName);
+        if (toggle == null) return false;
+        toggle.isOn = !toggle.isOn;
+        return true;
+    }
+
+    internal static bool Slide(string objectName, float value)
+    {
+        var slider = Live<UnityEngine.UI.Slider>(objectName);
+        if (slider == null) return false;
+        slider.value = value;
+        return true;
+    }
+
+    internal static void Describe(StringBuilder sb)
+    {
+        foreach (var t in Engine.LiveComponents<TMP_Text>().OfType<TMP_Text>())
+            if (!string.IsNullOrEmpty(t.text))
+                sb.AppendLine(t.gameObject.name + ": " + t.text.Replace("\n", " "));
+        foreach (var s in Engine.LiveComponents<UnityEngine.UI.Slider>().OfType<UnityEngine.UI.Slider>())
+            sb.AppendLine(s.gameObject.name + ": " + s.value.ToString(CultureInfo.InvariantCulture));
+        foreach (var t in Engine.LiveComponents<UnityEngine.UI.Toggle>().OfType<UnityEngine.UI.Toggle>())
+            sb.AppendLine(t.gameObject.name + ": " + (t.isOn ? "on" : "off"));
+    }
+}
