@@ -8,6 +8,8 @@ namespace UnityEngine
         Dictionary<string, float> _floats = new Dictionary<string, float>();
         Dictionary<string, Color> _colors = new Dictionary<string, Color>();
 
+        internal Renderer owner;
+
         public Shader shader { get; set; }
         public Color color { get; set; } = new Color(1, 1, 1, 1);
 

@@ -4,24 +4,20 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material _material;
-        bool _instanced;
 
         public bool enabled { get; set; } = true;
 
-        public Material sharedMaterial {
-            get => _material;
-            set { _material = value; _instanced = false; }
-        }
+        public Material sharedMaterial { get => _material; set => _material = value; }
 
         public Material material {
             get {
-                if (!_instanced) {
-                    _material = _material != null ? new Material(_material) : new Material((Shader)null);
-                    _instanced = true;
+                if (_material == null || _material.owner != this) {
+                    _material = _material == null ? new Material((Shader)null) : new Material(_material);
+                    _material.owner = this;
                 }
                 return _material;
             }
-            set { _material = value; _instanced = true; }
+            set => _material = value;
         }
     }
 
