@@ -8,7 +8,7 @@ using UnityEngine;
 internal static class Ugui
 {
     static T Live<T>(string objectName) where T : Component =>
-        Engine.LiveComponents<T>().OfType<T>().FirstOrDefault(c => c.gameObject.name == objectName);
+        Engine.LiveComponents<T>().FirstOrDefault(c => c.gameObject.name == objectName);
 
     internal static bool Click(string objectName)
     {
@@ -33,12 +33,12 @@ internal static class Ugui
 
     internal static void Describe(StringBuilder sb)
     {
-        foreach (var t in Engine.LiveComponents<TMP_Text>().OfType<TMP_Text>())
+        foreach (var t in Engine.LiveComponents<TMP_Text>())
             if (!string.IsNullOrEmpty(t.text))
                 sb.AppendLine(t.gameObject.name + ": " + t.text.Replace("\n", " "));
-        foreach (var s in Engine.LiveComponents<UnityEngine.UI.Slider>().OfType<UnityEngine.UI.Slider>())
+        foreach (var s in Engine.LiveComponents<UnityEngine.UI.Slider>())
             sb.AppendLine(s.gameObject.name + ": " + s.value.ToString(CultureInfo.InvariantCulture));
-        foreach (var t in Engine.LiveComponents<UnityEngine.UI.Toggle>().OfType<UnityEngine.UI.Toggle>())
+        foreach (var t in Engine.LiveComponents<UnityEngine.UI.Toggle>())
             sb.AppendLine(t.gameObject.name + ": " + (t.isOn ? "on" : "off"));
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Animator: parameters by name or hash, and clips that send animation events.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -84,23 +83,9 @@ namespace UnityEngine
                 if (c.elapsed < 0) continue;
                 c.elapsed += dt;
                 while (c.elapsed >= 0 && c.next < c.events.Length && c.events[c.next].time <= c.elapsed)
-                    SendEvent(c.events[c.next++].function);
+                    gameObject.SendMessage(c.events[c.next++].function);
                 if (c.elapsed >= c.length) c.elapsed = -1;
             }
-        }
-
-        void SendEvent(string function)
-        {
-            bool found = false;
-            foreach (var mb in gameObject.GetComponents<MonoBehaviour>())
-                for (var t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
-                    var m = t.GetMethod(function, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-                    if (m == null) continue;
-                    m.Invoke(mb, null);
-                    found = true;
-                    break;
-                }
-            if (!found) Debug.LogError($"AnimationEvent '{function}' on '{name}' has no receiver");
         }
     }
 }

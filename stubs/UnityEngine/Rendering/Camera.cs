@@ -9,7 +9,7 @@ namespace UnityEngine
 
         public static Camera main {
             get {
-                var live = Engine.LiveComponents<Camera>().Cast<Camera>().ToList();
+                var live = Engine.LiveComponents<Camera>().ToList();
                 return live.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? live.FirstOrDefault();
             }
         }
