@@ -23,7 +23,7 @@ namespace UnityEngine.Rendering
 
         public T Add<T>(bool overrides = false) where T : VolumeComponent
         {
-            var c = (T)System.Activator.CreateInstance(typeof(T));
+            var c = CreateInstance<T>();
             components.Add(c);
             return c;
         }
