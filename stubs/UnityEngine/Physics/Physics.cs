@@ -148,9 +148,20 @@ namespace UnityEngine
         {
             if (!self) return;
             var go = self.gameObject;
-            go.SendEngineMessage(message, other);
             var rb = self.attachedRigidbody;
-            if (rb && rb.gameObject != go) rb.gameObject.SendEngineMessage(message, other);
+            Try(go, message, other);
+            if (rb && rb.gameObject != go) Try(rb.gameObject, message, other);
         }
+
+        static void Try(GameObject go, string message, Collider other)
+        {
+            try { go.SendEngineMessage(message, other); }
+            catch (System.Exception e) { Debug.LogException(e); }
+        }
+    }
+
+    internal static partial class Engine
+    {
+        static partial void SimulatePhysics(float dt) => Physics.Simulate(dt);
     }
 }
