@@ -1,5 +1,6 @@
 using FPSCharacterController.Scrips;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using TMPro;
 

@@ -22,8 +22,7 @@ namespace UnityEngine
         internal static void LoadScene(Action build)
         {
             _builder = build;
-            foreach (var g in objects.ToList()) if (g.transform.parent == null) DestroyNow(g);
-            objects.RemoveAll(g => g.destroyed);
+            Unload();
             Loading = true;
             try { build(); }
             finally { Loading = false; }
@@ -31,6 +30,12 @@ namespace UnityEngine
         }
 
         internal static void Reload() => _pendingLoad = _builder;
+
+        internal static void Unload()
+        {
+            foreach (var g in objects.ToList()) if (g.transform.parent == null) DestroyNow(g);
+            objects.Clear();
+        }
 
         internal static IEnumerable<T> LiveComponents<T>() where T : Component =>
             objects.Where(g => g.live).SelectMany(g => g.components.OfType<T>()).Where(c => c.live).ToList();
@@ -76,6 +81,7 @@ namespace UnityEngine
             if (obj is GameObject g)
             {
                 if (g.activeInHierarchy && g.awakened) Deactivate(g);
+                g.destroyed = true;
                 foreach (var child in g.transform.children.ToList()) DestroyNow(child.gameObject);
                 foreach (var c in g.components.ToList()) { if (c.awoken) Send(c, "OnDestroy"); c.destroyed = true; }
                 g.transform.SetParentRaw(null);

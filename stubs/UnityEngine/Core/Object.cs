@@ -165,12 +165,9 @@ namespace UnityEngine
             }
             var type = v.GetType();
             if (type.IsPrimitive || type.IsEnum || type.GetCustomAttribute<SerializableAttribute>() == null || type.Assembly != Stand && type.Namespace?.StartsWith("System") == true) return v;
-            var copy = type.IsValueType ? v : Activator.CreateInstance(type, true);
-            if (type.IsValueType) copy = RuntimeHelpers_Box(v);
+            var copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
             CopyFields(v, copy, map, true);
             return copy;
         }
-
-        private static object RuntimeHelpers_Box(object v) => v.GetType().GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
     }
 }
