@@ -43,7 +43,7 @@ internal static class UiScreen
                 return $"[{d.name}] {d.label}: {d.value}";
         }
         if (e.name == "Health" || e.name == "Air")
-            return $"{e.name} {System.Math.Round(e.style.height.value.value)}%";
+            return $"{e.name} {System.Math.Max(0, System.Math.Round(e.style.height.value.value))}%";
         var tint = e.style.unityBackgroundImageTintColor.value;
         if (tint.a <= 0) return null;
         var img = e.style.backgroundImage.value;

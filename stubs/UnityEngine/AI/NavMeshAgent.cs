@@ -33,7 +33,8 @@ namespace UnityEngine.AI
             var t = transform;
             Vector3 to = _hasPath ? Flat(_destination - t.position) : Vector3.zero;
             float dist = to.magnitude;
-            Vector3 want = dist > Mathf.Max(stoppingDistance, 0.01f) ? to / dist * Mathf.Min(speed, dist / dt) : Vector3.zero;
+            float left = dist - Mathf.Max(stoppingDistance, 0.01f); // brakes to stop at the stopping distance
+            Vector3 want = left > 0 ? to / dist * Mathf.Min(Mathf.Min(speed, System.MathF.Sqrt(2f * acceleration * left)), left / dt) : Vector3.zero;
             velocity = Vector3.MoveTowards(Flat(velocity), want, acceleration * dt);
             t.position += velocity * dt;
             if (want == Vector3.zero || angularSpeed <= 0) return;
