@@ -40,6 +40,12 @@ internal static class Host
         while (Time.unscaledTime < end - 1e-4f && !Engine.QuitRequested) Frames(1);
     }
 
+    /// <summary>KEY may name several controls joined by '+', held together.</summary>
+    private static void Keys(string keys, bool down)
+    {
+        foreach (var k in keys.Split('+')) if (down) Devices.Press(k); else Devices.Release(k);
+    }
+
     /// <summary>Runs one typed command and returns the screen after it, or an error line.</summary>
     internal static string Execute(string line)
     {
@@ -51,11 +57,13 @@ internal static class Host
             switch (words[0])
             {
                 case "press":
-                    Devices.Press(words[1]); Frames(1); Devices.Release(words[1]); Frames(1);
+                    Keys(words[1], true); Frames(1); Keys(words[1], false); Frames(1);
                     break;
                 case "hold":
-                    Devices.Press(words[1]); Wait(Number(2)); Devices.Release(words[1]); Frames(1);
-                    break;
+                    Keys(words[1], true); Wait(Number(2));
+                    var held = Screen();
+                    Keys(words[1], false); Frames(1);
+                    return held;
                 case "mouse":
                     Devices.MoveMouse(Number(1), Number(2)); Frames(1);
                     break;

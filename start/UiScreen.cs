@@ -36,7 +36,7 @@ internal static class UiScreen
                 return $"[{b.name}: {b.text}{string.Concat(b.GetClasses().Select(c => " ." + c))}{(b.enabledInHierarchy ? "" : " (disabled)")}]";
             case TextElement t:
                 var bg = t.style.backgroundColor.value;
-                return (t.text ?? "") + (bg.a > 0 && bg.r > .5f && bg.g < .5f && bg.b < .5f ? " (red)" : "");
+                return (t.text ?? "").Replace("\n", " ") + (bg.a > 0 && bg.r > .5f && bg.g < .5f && bg.b < .5f ? " (red)" : "");
             case Slider s:
                 return $"[{s.name}] {s.label}: {s.value.ToString("0.##", CultureInfo.InvariantCulture)}";
             case DropdownField d:

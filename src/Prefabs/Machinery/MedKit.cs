@@ -39,14 +39,6 @@ namespace Prefabs.Machinery
             return "Heal yourself";
         }
 
-        /// <summary>
-        /// The tip is hidden during the cooldown, even though the description explains the wait.
-        /// </summary>
-        public override bool ShowTip(PlayerInteraction interaction)
-        {
-            return CanInteract(interaction);
-        }
-
         public override void Interact(PlayerInteraction interaction)
         {
             // Heals 30 spread over 10 seconds, which is 3 per second. The cooldown is added to any
