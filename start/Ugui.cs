@@ -26,9 +26,10 @@ internal static class Ugui
     internal static bool Slide(string objectName, float value)
     {
         var slider = Live<UnityEngine.UI.Slider>(objectName);
-        if (slider == null) return false;
-        slider.value = value;
-        return true;
+        if (slider != null) slider.value = value;
+        var dropdown = Live<TMP_Dropdown>(objectName);
+        if (dropdown != null) dropdown.value = (int)value;
+        return slider != null || dropdown != null;
     }
 
     internal static void Describe(StringBuilder sb)
