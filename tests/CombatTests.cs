@@ -43,9 +43,8 @@ public class CombatTests
         var walked = -Holder.position.z;
         Assert.InRange(walked, 1.5f, 2.5f);
         Assert.Equal(11f, Holder.position.y, 1);
-        Devices.Press("leftShift");
-        game.Do("hold w 0.3");
-        Devices.Release("leftShift");
+        Assert.True(Holder.GetComponent<AudioSource>().isPlaying);
+        game.Do("hold leftShift+w 0.3");
         Assert.True(-Holder.position.z - walked > walked * 1.3f);
         game.Do("wait 0.5");
 
@@ -61,6 +60,8 @@ public class CombatTests
         game.Do("hold w 1.5", "wait 1");
         Assert.True(Holder.position.y < 9f);
         Assert.True(Holder.GetComponent<Volume>().enabled);
+        Holder.GetComponent<Volume>().profile.TryGet(out UnityEngine.Rendering.Universal.Vignette vignette);
+        Assert.True(vignette.intensity.value > 0.4f);
         Assert.Equal(1000f, cam.GetComponent<AudioLowPassFilter>().cutoffFrequency);
         Assert.Contains("Air 8", game.Screen);
         game.Do("wait 7");
@@ -72,9 +73,7 @@ public class CombatTests
     public void FallingOffTheIslandKills()
     {
         using var game = new Game();
-        game.Do("click btnPlay", "mouse -180 0");
-        Devices.Press("leftShift");
-        game.Do("hold w 6");
+        game.Do("click btnPlay", "mouse -180 0", "hold leftShift+w 4");
         Assert.Contains("You died", game.Screen);
     }
 
@@ -90,6 +89,7 @@ public class CombatTests
 
         Assert.Contains("4/69", Shoot(game, Part(polish, "Body")));
         Assert.True(polish.transform.Find("HealthBar").gameObject.activeSelf);
+        Assert.InRange(GameObject.Find("WeaponRecoil").transform.localEulerAngles.x, 300f, 359.9f);
         Assert.Contains("6/67", game.Do("wait 1", "press r", "wait 2.1"));
 
         for (int i = 0; i < 6; i++)
@@ -125,6 +125,7 @@ public class CombatTests
         Assert.True((cow.transform.position - Holder.position).magnitude > distance + 1f);
         Assert.True(cow.transform.GetChild(0).GetComponent<Renderer>().material.color.g < 0.9f);
 
+        game.Do("wait 0.8");
         Shoot(game, Part(cow, "Body"));
         game.Do("wait 0.5");
         Assert.InRange(cow.transform.eulerAngles.z, 60f, 95f);

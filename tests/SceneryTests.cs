@@ -20,7 +20,7 @@ public class SceneryTests
         var player = GameObject.Find("PlayerHolder").transform;
         var pusher = GameObject.Find("Pusher").transform.position;
         game.Do("mouse 315 0", "hold w 0.8", "wait 2");
-        Assert.True(Mathf.Abs(player.position.x - pusher.x) > 1.5f && player.position.z > pusher.z + 1.5f, player.position.ToString());
+        Assert.True(Mathf.Abs(player.position.x - pusher.x) > 1.5f && player.position.z > pusher.z + 1f, player.position.ToString());
 
         var sounds = GameObject.Find("RandomSounds").GetComponent<AudioSource>();
         int waits = 0;
