@@ -118,6 +118,7 @@ public class CombatTests
         using var game = new Game();
         game.Do("click btnPlay");
         var cow = WaitForCow(game);
+        foreach (var spawner in Object.FindObjectsOfType<MobSpawner>()) spawner.deactivate();
         var distance = (cow.transform.position - Holder.position).magnitude;
         Shoot(game, Part(cow, "Body"));
         Assert.True(cow.transform.Find("HealthBar").gameObject.activeSelf);
@@ -128,7 +129,7 @@ public class CombatTests
         game.Do("wait 0.8");
         Shoot(game, Part(cow, "Body"));
         game.Do("wait 0.5");
-        Assert.InRange(cow.transform.eulerAngles.z, 60f, 95f);
+        Assert.True(cow.transform.up.y < 0.3f);
         Assert.True(cow.GetComponent<AudioSource>().isPlaying);
         game.Do("wait 1");
         Assert.False(cow);
