@@ -112,7 +112,8 @@ namespace UnityEngine
             }
         }
 
-        private static void Broadcast(string message) => ForLive(c => Send(c, message));
+        // Only to started behaviours: one activated during this frame gets Start before its first Update.
+        private static void Broadcast(string message) => ForLive(c => { if (c.started) Send(c, message); });
 
         internal static void Frame()
         {
