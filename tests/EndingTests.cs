@@ -49,7 +49,8 @@ public class EndingTests
         game.Do("wait 2");
         Assert.True(warning.isPlaying);
         Assert.Contains("You keep most of your key fragments, other items are lost.", game.Do("press e"));
-        Assert.NotEqual(Vector3.zero, Player.position - new Vector3(0f, 11f, 0f));
+        var died = Player.position;
+        Assert.True(died.z < -1f);
 
         var screen = game.Do("click btnRespawn");
         Assert.Contains("Health 100%", screen);
@@ -57,8 +58,9 @@ public class EndingTests
         Assert.Empty(InventorySystem.instance.inventory);
         Assert.Equal(100f, health.health, 0.1f);
         Assert.True((Player.position - new Vector3(0f, 11f, 0f)).magnitude < 0.1f);
-        int dropped = Object.FindObjectsOfType<ItemObject>().Count(o => o.referenceItem.type == Item.ItemType.KeyFragment);
-        Assert.Equal(3, dropped + GameController.PolishCowDrops.Count - 3);
+        var dropped = Object.FindObjectsOfType<ItemObject>().Where(o => o.referenceItem.type == Item.ItemType.KeyFragment).ToList();
+        Assert.All(dropped, o => Assert.True(Vector3.Distance(o.transform.position, died) < 0.5f));
+        Assert.Equal(3, dropped.Count + GameController.PolishCowDrops.Count - 3);
     }
 
     [Fact]
