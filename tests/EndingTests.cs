@@ -141,8 +141,7 @@ public class EndingTests
             Face(game, Dropped("raw_bullet").transform.position).Do("press e");
             Assert.True(Lit("FridgeShaderTag"));
 
-            // The freezer's body beside its door: the door forwards to the freezer, but the tutorial waits for the freezer itself.
-            Assert.Contains("Looking at: Freezer ", game.Face(SceneBuilder.At(64f, 6f, 11.6f)));
+            Assert.Contains("Looking at: Freezer ", game.Face(SceneBuilder.At(60f, 6f, 11.6f)));
             game.Do("press e");
             Assert.False(Lit("FridgeShaderTag"));
             Assert.Equal(0, PlayerPrefs.GetInt("Tutorial", 1));

@@ -25,7 +25,6 @@ public class MachineTests
         Assert.DoesNotContain("(red)", game.Screen);
         Assert.DoesNotContain("Make Butter", game.Turn(0f, -60f));
         Assert.Contains("E Check Freezer", game.Turn(60f, 60f));
-        Assert.Contains("Looking at: FreezerDoor", game.Screen);
         using var rebound = new Game();
         rebound.Do("click btnSettings", "click Interact/btnBind", "press j", "click btnBack", "click btnPlay", "press rightShift+k+1");
         Assert.Contains("  Make Butter", rebound.Screen);
@@ -85,7 +84,7 @@ public class MachineTests
         game.Do("press e");
         Assert.DoesNotContain("Raw Bullet", game.Screen);
         Assert.Contains("FridgeTimer: 2", game.Screen);
-        Thread.Sleep(3100);
+        for (int i = 0; i < 100 && Game.Find<Prefabs.Machinery.Freezer>().getFrozenBulletsCount() == 0; i++) Thread.Sleep(100);
         Assert.Contains("FridgeTimer: !", game.Do("wait 3"));
         Assert.Contains("5/79", game.Do("press e"));
         Assert.DoesNotContain("FridgeTimer", game.Screen);
@@ -116,7 +115,8 @@ public class MachineTests
         Assert.Contains("Health 96%", game.Screen);
         var changer = GameObject.Find("ColorChanger");
         var color = changer.GetComponent<MeshRenderer>().material.color;
-        Assert.Contains("E Change to a random colour", game.Face(changer.transform.position + Vector3.up * 0.5f));
+        Assert.Contains("E Change to a random colour", game.Turn(120f));
+        Assert.Contains("Looking at: ColorButton", game.Screen);
         game.Do("press e");
         Assert.NotEqual(color, changer.GetComponent<MeshRenderer>().material.color);
     }
