@@ -68,16 +68,11 @@ namespace UnityEngine
             return r.handle;
         }
 
-        public void StopAllCoroutines() => routines.Clear();
-
         public void Invoke(string methodName, float time) =>
             StartCoroutine(Delayed(methodName, time));
 
-        public void CancelInvoke() => routines.RemoveAll(r => r.invoke);
-
         private IEnumerator Delayed(string methodName, float time)
         {
-            routines[routines.Count - 1].invoke = true;
             yield return new WaitForSeconds(time);
             Messages.Call(this, methodName);
         }
@@ -94,7 +89,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal IEnumerator body;
         internal float waitUntil;
-        internal bool invoke;
         internal readonly Coroutine handle = new Coroutine();
 
         internal void Step()

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal static Action<string> Sink = Console.WriteLine;
         public static void Log(object message) => Sink(message?.ToString());
-        public static void LogWarning(object message) => Sink("Warning: " + message);
         public static void LogError(object message) => Sink("Error: " + message);
         public static void LogException(Exception e) => Sink("Exception: " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
@@ -96,7 +95,7 @@ namespace UnityEngine
     {
         None = 0, Space = 32, Minus = 45,
         Alpha1 = 49, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6,
-        E = 101, F = 102, J = 106, K = 107, R = 114, X = 120,
+        E = 101, F = 102, K = 107, R = 114, X = 120,
         F1 = 282, RightShift = 303, LeftShift = 304,
         Mouse0 = 323, Mouse1 = 324,
     }

@@ -39,7 +39,6 @@ namespace UnityEngine.UIElements
         }
 
         public void RemoveFromClassList(string className) => _classes.Remove(className);
-        public bool ClassListContains(string className) => _classes.Contains(className);
         public IEnumerable<string> GetClasses() => _classes;
 
         public T Q<T>(string name = null) where T : VisualElement
