@@ -10,8 +10,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float pitch { get; set; } = 1;
-        public float volume { get; set; } = 1;
-        public bool loop { get; set; }
         public bool ignoreListenerPause { get; set; }
         public bool isPlaying => _left >= 0 || _shots.Count > 0;
 
@@ -39,10 +37,7 @@ namespace UnityEngine
         {
             if (AudioListener.pause && !ignoreListenerPause) return;
             float dt = Time.unscaledDeltaTime * Mathf.Abs(pitch);
-            if (_left >= 0) {
-                _left -= dt;
-                if (_left < 0 && loop && clip != null && clip.length > 0) _left = clip.length + _left % clip.length;
-            }
+            if (_left >= 0) _left -= dt;
             for (int i = _shots.Count - 1; i >= 0; i--)
                 if ((_shots[i] -= dt) < 0) _shots.RemoveAt(i);
         }

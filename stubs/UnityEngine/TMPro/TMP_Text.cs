@@ -1,5 +1,4 @@
 // Stand-in for the text mesh package's text components, dropdown and input validator.
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace TMPro
@@ -16,13 +15,6 @@ namespace TMPro
 
     public class TMP_Dropdown : MonoBehaviour
     {
-        public class OptionData
-        {
-            public string text;
-            public OptionData(string text) { this.text = text; }
-        }
-
-        public List<OptionData> options = new List<OptionData>();
         public int value { get; set; }
     }
 
