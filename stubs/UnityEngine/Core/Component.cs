@@ -13,6 +13,7 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public new string name { get => gameObject.name; set => gameObject.name = value; }
+        public override string ToString() => destroyed ? "null" : name + " (" + GetType().FullName + ")";
 
         internal virtual bool live => !destroyed && gameObject.live;
 

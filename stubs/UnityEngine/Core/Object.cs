@@ -16,7 +16,7 @@ namespace UnityEngine
 
         public int GetInstanceID() => _id;
 
-        public override string ToString() => name + " (" + GetType().Name + ")";
+        public override string ToString() => destroyed ? "null" : name + " (" + GetType().FullName + ")";
 
         private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
