@@ -39,7 +39,7 @@ namespace UnityEngine.InputSystem
         {
             private readonly int _bindingIndex;
             private readonly List<string> _excluded = new List<string>();
-            private Action<RebindingOperation> _onComplete, _onCancel;
+            private Action<RebindingOperation> _onComplete;
             private bool started;
 
             internal RebindingOperation(InputAction action, int bindingIndex)
@@ -51,7 +51,7 @@ namespace UnityEngine.InputSystem
             public InputAction action { get; }
 
             public RebindingOperation OnComplete(Action<RebindingOperation> callback) { _onComplete = callback; return this; }
-            public RebindingOperation OnCancel(Action<RebindingOperation> callback) { _onCancel = callback; return this; }
+            public RebindingOperation OnCancel(Action<RebindingOperation> callback) => this;
             public RebindingOperation WithControlsExcluding(string path) { _excluded.Add(path); return this; }
 
             public RebindingOperation Start()
@@ -59,13 +59,6 @@ namespace UnityEngine.InputSystem
                 if (!started) Engine.BeforeUpdate += Poll;
                 started = true;
                 return this;
-            }
-
-            public void Cancel()
-            {
-                if (!started) return;
-                Stop();
-                _onCancel?.Invoke(this);
             }
 
             public void Dispose() => Stop();
