@@ -165,16 +165,6 @@ namespace UnityEngine
             c.started = true;
             Send(c, "Start");
         });
-
-        internal static void Run(float seconds)
-        {
-            var end = Time.time + seconds;
-            for (int guard = 0; Time.time < end - 1e-4f && !QuitRequested && guard < 1000000; guard++)
-            {
-                if (Time.timeScale <= 0f) { Frame(); break; }
-                Frame();
-            }
-        }
     }
 
     public static class Time

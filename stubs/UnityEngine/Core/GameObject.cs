@@ -70,8 +70,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 
-        public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             if (!includeInactive && !activeInHierarchy) return default;
@@ -83,15 +81,6 @@ namespace UnityEngine
                 if (found != null && found as Object) return found;
             }
             return default;
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            if (!includeInactive && !activeInHierarchy) return list.ToArray();
-            list.AddRange(GetComponents<T>());
-            foreach (var child in transform.children) list.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
-            return list.ToArray();
         }
 
         public T GetComponentInParent<T>()

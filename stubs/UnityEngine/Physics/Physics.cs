@@ -47,7 +47,6 @@ namespace UnityEngine
             return hits;
         }
 
-        static float At(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
         static Vector3 Axis(int i, float s) => new Vector3(i == 0 ? s : 0, i == 1 ? s : 0, i == 2 ? s : 0);
 
         static bool Slab(Bounds b, Vector3 o, Vector3 d, out float tmin, out Vector3 n)
@@ -55,7 +54,7 @@ namespace UnityEngine
             tmin = 0; n = Vector3.zero;
             float tmax = float.PositiveInfinity;
             for (int i = 0; i < 3; i++) {
-                float oi = At(o, i), di = At(d, i), lo = At(b.min, i), hi = At(b.max, i);
+                float oi = o[i], di = d[i], lo = b.min[i], hi = b.max[i];
                 if (Mathf.Abs(di) < 1e-9f) {
                     if (oi < lo || oi > hi) return false;
                     continue;
@@ -126,7 +125,7 @@ namespace UnityEngine
             int axis = 0;
             float best = float.PositiveInfinity, sign = 1;
             for (int i = 0; i < 3; i++) {
-                float up = At(solid.max, i) - At(mine.min, i), down = At(mine.max, i) - At(solid.min, i);
+                float up = solid.max[i] - mine.min[i], down = mine.max[i] - solid.min[i];
                 float pen = Mathf.Min(up, down);
                 if (pen < best) { best = pen; axis = i; sign = up < down ? 1 : -1; }
             }
