@@ -16,23 +16,19 @@ public class InteractionDelegator : Interactible {
         target.Interact(interaction);
     }
 
-    /// <summary>
-    /// These are declared virtual rather than override, so they hide the base members and run only
-    /// when called through this type.
-    /// </summary>
-    public virtual void StopInteraction(PlayerInteraction interaction) {
+    public override void StopInteraction(PlayerInteraction interaction) {
         target.StopInteraction(interaction);
     }
 
-    public virtual bool CanInteract(PlayerInteraction interaction) {
+    public override bool CanInteract(PlayerInteraction interaction) {
         return target.CanInteract(interaction);
     }
 
-    public virtual bool ShowTip(PlayerInteraction interaction) {
+    public override bool ShowTip(PlayerInteraction interaction) {
         return target.ShowTip(interaction);
     }
 
-    public virtual bool ShowRequirements(PlayerInteraction interaction) {
+    public override bool ShowRequirements(PlayerInteraction interaction) {
         return target.ShowRequirements(interaction);
     }
 }

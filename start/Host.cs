@@ -98,11 +98,22 @@ internal static class Host
         sb.AppendLine($"--- {Time.time:F1} s ---");
         UiScreen.Describe(sb);
         Ugui.Describe(sb);
+        var outlined = UnityEngine.Object.FindObjectsOfType<Outline>().Where(o => o.isActiveAndEnabled).Select(Outlined).ToList();
+        if (outlined.Count > 0) sb.AppendLine("Outlined: " + string.Join(", ", outlined));
         var cam = UnityEngine.Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled);
         if (cam != null && Physics.Raycast(cam.transform.position, cam.transform.forward, out var hit, 100f))
             sb.AppendLine($"Looking at: {hit.collider.gameObject.name} ({hit.distance:F1} m)");
         else
             sb.AppendLine("Looking at: nothing");
         return sb.ToString();
+    }
+
+    /// <summary>An outlined object's name; a model's with its parent's, an item's with the item's name.</summary>
+    private static string Outlined(Outline outline)
+    {
+        var parent = outline.transform.parent;
+        if (parent == null) return outline.name;
+        var item = parent.GetComponent<Inventory.ItemObject>();
+        return (item ? item.referenceItem.displayName : parent.name) + "/" + outline.name;
     }
 }

@@ -106,6 +106,8 @@ public class EndingTests
         Assert.Matches(@"Going back to the menu in 2[6-9]s\.\.\.", screen);
         Assert.Matches(@"Going back to the menu in [0-9]s\.\.\.", game.Do("wait 25"));
         Assert.Contains("[btnPlay: Play]", game.Do("wait 6"));
+        game.Do("click btnPlay", "press rightShift+k+4", "press rightShift+k+5", "press rightShift+k+6", "mouse 135 0", "press e", "mouse -225 0", "press e");
+        Assert.Contains("Thanks for playing!", game.Do("wait 4"));
     }
 
     [Fact]
@@ -115,7 +117,7 @@ public class EndingTests
         using (var game = new Game())
         {
             game.Do("click btnEasy", "click btnPlay", "wait 5.5");
-            Assert.True(Lit(GameObject.FindGameObjectWithTag("Cow").transform.GetChild(0).gameObject));
+            Assert.Contains("Outlined: Cow(Clone)/Model", game.Screen);
             for (int i = 0; i < 300 && GameController.getCowsKilledCounter() < 5; i++)
             {
                 var cow = GameObject.FindGameObjectsWithTag("Cow").FirstOrDefault(c => c.layer == 8 &&
@@ -124,33 +126,31 @@ public class EndingTests
                 else Face(game, cow.transform.TransformPoint(new Vector3(0f, 2f, 1.3f))).Do("press leftButton");
             }
             game.Do("wait 1");
-            Assert.True(Lit(Dropped("milk").transform.GetChild(0).gameObject));
+            Assert.Contains("Outlined: Milk/", game.Screen);
             Assert.False(Lit("ButterMakerShaderTag"));
             for (int i = 0; i < 5 && Dropped("milk"); i++) Face(game, Dropped("milk").transform.position).Do("press e");
             Assert.True(Lit("ButterMakerShaderTag"));
 
             Face(game, SceneBuilder.At(0f, 6f, 11.6f)).Do("press e", "wait 3.5");
             Assert.False(Lit("ButterMakerShaderTag"));
-            Assert.True(Lit(Dropped("butter").transform.GetChild(0).gameObject));
+            Assert.Contains("Outlined: Butter/", game.Screen);
             Face(game, Dropped("butter").transform.position).Do("press e");
             Assert.True(Lit("CuttingBoardShaderTag"));
 
             Face(game, SceneBuilder.At(30f, 6f, 11.6f)).Do("hold e 3.5");
             Assert.False(Lit("CuttingBoardShaderTag"));
-            Assert.True(Lit(Dropped("raw_bullet").transform.GetChild(0).gameObject));
+            Assert.Contains("Outlined: Raw Bullet/", game.Screen);
             Face(game, Dropped("raw_bullet").transform.position).Do("press e");
             Assert.True(Lit("FridgeShaderTag"));
 
             Assert.Contains("Looking at: Freezer ", game.Face(SceneBuilder.At(60f, 6f, 11.6f)));
-            game.Do("press e");
-            Assert.False(Lit("FridgeShaderTag"));
+            Assert.DoesNotContain("Outlined", game.Do("press e"));
             Assert.Equal(0, PlayerPrefs.GetInt("Tutorial", 1));
             prefs = System.IO.File.ReadAllText(PlayerPrefs.FilePath);
         }
         using (var game = new Game(prefs))
         {
-            game.Do("click btnEasy", "click btnPlay", "wait 5.5");
-            Assert.False(Lit(GameObject.FindGameObjectWithTag("Cow").transform.GetChild(0).gameObject));
+            Assert.DoesNotContain("Outlined", game.Do("click btnEasy", "click btnPlay", "wait 5.5"));
             GameController.StartTutorial();
             game.Do("wait 5");
             Assert.Equal(1, GameObject.FindGameObjectsWithTag("Cow").Count(c => Lit(c.transform.GetChild(0).gameObject)));

@@ -119,6 +119,8 @@ public class MachineTests
         Assert.Contains("Looking at: ColorButton", game.Screen);
         game.Do("press e");
         Assert.NotEqual(color, changer.GetComponent<MeshRenderer>().material.color);
+        GameObject.Find("ColorButton").GetComponent<InteractionDelegator>().Set("target", Game.Find<ButterMilkMaker>());
+        Assert.Contains("X You need Milk to make Butter", game.Do("mouse 0 0"));
     }
 
     [Fact]

@@ -21,6 +21,8 @@ namespace UI
             if (_instance == null)
             {
                 _instance = this;
+                _isInitialized = false;
+                _isEnabled = false;
             }
             else
             {
@@ -56,8 +58,8 @@ namespace UI
 
 
         /// <summary>
-        /// Only a true argument has any effect, and only the first time. The flags are static and
-        /// never reset, so credits run once.
+        /// Only a true argument has any effect, and only the first time for this scene's
+        /// controller: Awake resets the flags.
         /// </summary>
         public static void SetEnabled(bool inCredits)
         {
