@@ -74,6 +74,7 @@ public class CuttingBoard : Interactible
         if (_interactingInv != null)
         {
             _interactingInv.Add(interactionRequirements);
+            _interactingInv = null;
         }
     }
 

@@ -91,9 +91,9 @@ public class PlayerInteraction : MonoBehaviour
         }
         else
         {
-            // Ray hits nothing: focussedInteractible keeps its old value here, but any active
-            // interaction is stopped.
+            // Ray hits nothing: focus is cleared and any active interaction is stopped.
             LoseFocus();
+            focussedInteractible = null;
         }
 
         // Polled every frame as well as in OnInteract, so an interaction ends even if the release

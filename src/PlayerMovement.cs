@@ -262,11 +262,12 @@ public class PlayerMovement : MonoBehaviour {
     }
 
     /// <summary>
-    /// A crouch press wins first. In Air, _moveSpeed keeps whatever value it last had on the
-    /// ground.
+    /// A crouch press from Walking wins first, and holding it keeps Crouching. In Air, _moveSpeed
+    /// keeps whatever value it last had on the ground.
     /// </summary>
     private void StateHandler() {
-        if (SettingsController.PlayerInput.actions["Crouch"].triggered && state == MovementState.Walking) {
+        if (SettingsController.PlayerInput.actions["Crouch"].triggered && state == MovementState.Walking
+            || SettingsController.PlayerInput.actions["Crouch"].IsPressed() && state == MovementState.Crouching) {
             state = MovementState.Crouching;
             _moveSpeed = crouchSpeed;
         } else if (_grounded && SettingsController.PlayerInput.actions["Sprint"].IsPressed()) {
@@ -297,10 +298,10 @@ public class PlayerMovement : MonoBehaviour {
             _rb.AddForce(_moveDirection.normalized * _moveSpeed * 10f, ForceMode.Force);
         } else {
             _rb.AddForce(_moveDirection.normalized * _moveSpeed * 10f * airMultiplier, ForceMode.Force);
-            // Gravity is off only while airborne over a detected slope, so the body doesn't slide
-            // down it.
-            _rb.useGravity = !OnSlope();
         }
+
+        // Gravity is off only over a detected slope, so the body doesn't slide down it.
+        _rb.useGravity = !OnSlope();
     }
 
     private void SpeedControll() {
@@ -375,7 +376,7 @@ public class PlayerMovement : MonoBehaviour {
 
     private void OnTriggerStay(Collider other) {
         var collider = other.GetComponent<Collider>();
-        _stayGroundedCheck = collider && !collider.isTrigger &&
+        _stayGroundedCheck |= collider && !collider.isTrigger &&
                              _isNotInNameAndTagBlacklist.Invoke(collider);
     }
 

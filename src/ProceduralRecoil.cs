@@ -52,7 +52,7 @@ public class ProceduralRecoil : MonoBehaviour {
         // The target returns to zero at returnSpeed, and the shown rotation follows it at
         // snappiness.
         _targetRotation = Vector3.Lerp(_targetRotation, Vector3.zero, returnSpeed * Time.deltaTime);
-        _currentRotation = Vector3.Slerp(_currentRotation, _targetRotation, snappiness * Time.fixedDeltaTime);
+        _currentRotation = Vector3.Slerp(_currentRotation, _targetRotation, snappiness * Time.deltaTime);
         transform.localRotation = Quaternion.Euler(_currentRotation);
     }
 

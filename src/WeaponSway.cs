@@ -1,4 +1,3 @@
-using Unity.Mathematics;
 using UnityEngine;
 
 /// <summary>
@@ -269,8 +268,7 @@ public class WeaponSway : MonoBehaviour {
         
         if (sprinting) {
             // counterADS climbs toward 1 faster at higher speed, blending into the sprint pose.
-            // quaternion.Euler here comes from Unity.Mathematics, which takes radians.
-            transform.localRotation = Quaternion.Lerp(transform.localRotation, quaternion.Euler(_sprintOffsetRot), counterADS);
+            transform.localRotation = Quaternion.Lerp(transform.localRotation, Quaternion.Euler(_sprintOffsetRot), counterADS);
             if (counterADS < 1) {
                 counterADS += 0.05f * (rb.velocity.magnitude / 10);
             } else {
@@ -282,7 +280,7 @@ public class WeaponSway : MonoBehaviour {
                 // On leaving a sprint the rotation is set outright, blending from the sprint pose
                 // back to the start rotation over about 20 frames, which overrides the sway
                 // rotation until counterNormal reaches 1.
-                transform.localRotation = Quaternion.Lerp(quaternion.Euler(_sprintOffsetRot), _startQuaternion, counterNormal);
+                transform.localRotation = Quaternion.Lerp(Quaternion.Euler(_sprintOffsetRot), _startQuaternion, counterNormal);
                 counterNormal += 0.05f;
                 if (counterNormal >= 0.8f) {
                     counterADS = 0;
@@ -292,5 +290,5 @@ public class WeaponSway : MonoBehaviour {
     }
 
     private float counterADS;
-    private float counterNormal;
+    private float counterNormal = 1;
 }

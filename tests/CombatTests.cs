@@ -44,13 +44,15 @@ public class CombatTests
         Assert.InRange(walked, 1.5f, 2.5f);
         Assert.Equal(11f, Holder.position.y, 1);
         Assert.True(Holder.GetComponent<AudioSource>().isPlaying);
-        game.Do("hold leftShift+w 0.3");
+        game.Do("hold leftShift+w 0.5");
         Assert.True(-Holder.position.z - walked > walked * 1.3f);
+        Assert.InRange(Quaternion.Angle(Game.Find<WeaponSway>().transform.localRotation, Quaternion.Euler(15.5f, 310.06f, 2.64f)), 0f, 1f);
         game.Do("wait 0.5");
 
         Devices.Press("x");
         game.Do("wait 0.2");
         Assert.Equal(0.5f, Holder.localScale.y);
+        Assert.Equal(PlayerMovement.MovementState.Crouching, Game.Find<PlayerMovement>().state);
         Devices.Release("x");
         game.Do("wait 0.2", "press space", "wait 0.4");
         Assert.True(Holder.position.y > 12f);

@@ -130,6 +130,9 @@ public class MachineTests
         using (var game = Play())
         {
             Assert.Contains("E Discover Blue Crystal", game.Turn(-90f));
+            game.Turn(0f, -60f);
+            Assert.DoesNotContain("You found", game.Do("press e"));
+            game.Turn(0f, 60f);
             Assert.Contains("You found Blue Crystal", game.Do("press e"));
             Assert.Contains("(1/3 collectibles discovered)", game.Screen);
             prefs = System.IO.File.ReadAllText(PlayerPrefs.FilePath);

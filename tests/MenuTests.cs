@@ -68,7 +68,12 @@ public class RoundTests
     public void PlayStartsRoundOneWithTheDifficultysSpawnersAndMedkits()
     {
         using var game = new Game();
+        var starts = 0;
+        System.Action<GameController.DifficultyLevel> count = _ => starts++;
+        GameController.OnGameStarted += count;
         Assert.Contains("Round 1", game.Do("click btnPlay"));
+        GameController.OnGameStarted -= count;
+        Assert.Equal(1, starts);
         Assert.Contains("5/69", game.Screen);
         var spawners = Object.FindObjectsOfType<MobSpawner>();
         Assert.Equal(2, System.Array.FindAll(spawners, s => s.isActive()).Length);

@@ -32,9 +32,10 @@ namespace Inventory
 
         /// <summary>
         /// With no icon, this makes a textureless 100x100 sprite. Otherwise the sprite covers the
-        /// whole icon. The pivot is centered either way, and each call creates a new sprite.
+        /// whole icon. The pivot is centered either way, and the first call's sprite is kept.
         /// </summary>
-        public Sprite GetIconAsSprite() => icon == null ?
+        private Sprite _iconSprite;
+        public Sprite GetIconAsSprite() => _iconSprite ? _iconSprite : _iconSprite = icon == null ?
             Sprite.Create(
                 null, 
                 new Rect(0f, 0f, 100f, 100f),new Vector2(.5f, .5f)

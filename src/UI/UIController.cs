@@ -163,8 +163,8 @@ namespace UI
             _roundHint = hud.rootVisualElement.Q<Label>("RoundHint");
             
             // While the menu document is disabled, the menu fields keep the references from the
-            // last enabled call.
-            if (!_uiDocument.enabled) return;
+            // last enabled call. A tree already looked up keeps its handlers, so none is added twice.
+            if (!_uiDocument.enabled || UIRoot == _uiDocument.rootVisualElement) return;
             UIRoot = _uiDocument.rootVisualElement;
 
             // Main Menu

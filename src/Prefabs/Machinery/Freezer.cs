@@ -1,3 +1,4 @@
+using System.Threading;
 using System.Threading.Tasks;
 using Inventory;
 using UnityEngine;
@@ -53,13 +54,13 @@ namespace Prefabs.Machinery
             {
                 // The whole raw stack is taken. For example, 7 raw bullets leave the inventory,
                 // and 7 frozen bullets appear after the delay, which runs in real time rather than
-                // game time.
+                // game time, on another thread, so the count changes atomically.
                 var transferredBullets = rawBulletStack.stackSize;
                 inv.Remove(rawBulletItem, transferredBullets);
                 GameController.resetFreezerTimer(freezeTime);
                 Task.Delay(new System.TimeSpan(0, 0, freezeTime)).ContinueWith(o =>
                 {
-                    _frozenBulletCount += transferredBullets;
+                    Interlocked.Add(ref _frozenBulletCount, transferredBullets);
                 });
             }
         }
@@ -71,7 +72,7 @@ namespace Prefabs.Machinery
         public void GetBulletsFromFreezer(InventorySystem inv)
         {
             var transferredBullets = _frozenBulletCount;
-            _frozenBulletCount -= transferredBullets;
+            Interlocked.Add(ref _frozenBulletCount, -transferredBullets);
             inv.AddAmmo(transferredBullets);
         }
 
