@@ -59,14 +59,14 @@ public class CombatTests
         game.Do("wait 1");
         Assert.Equal(11f, Holder.position.y, 1);
 
-        game.Do("hold w 1.5", "wait 1");
+        game.Do("hold w 1.5", "wait 0.8");
         Assert.True(Holder.position.y < 9f);
         Assert.True(Holder.GetComponent<Volume>().enabled);
         Holder.GetComponent<Volume>().profile.TryGet(out UnityEngine.Rendering.Universal.Vignette vignette);
         Assert.True(vignette.intensity.value > 0.4f);
         Assert.Equal(1000f, cam.GetComponent<AudioLowPassFilter>().cutoffFrequency);
         Assert.Contains("Air 8", game.Screen);
-        game.Do("wait 7");
+        game.Do("wait 7.2");
         Assert.Contains("Health 90%", game.Screen);
         Assert.Contains("Health 80%", game.Do("wait 2"));
     }
