@@ -15,8 +15,8 @@ public class AimDownSights : MonoBehaviour
     [SerializeField]
     private float aimDownSightFov;
     /// <summary>
-    /// Hip-fire field of view; also restored when aim is released, so keep it equal to the value on
-    /// line 55.
+    /// Hip-fire field of view; also restored when aim is released, so keep it equal to the value
+    /// Update sets then.
     /// </summary>
     private float _targetFOV = 50;
 

@@ -259,8 +259,7 @@ public class GameController : MonoBehaviour
                             AddOutline(o.transform.GetChild(0).gameObject);
                         }
                     }
-                    // Three milk matches GetMilkPerButter, the amount needed for one butter.
-                    if (InventorySystem.instance.GetAvailableCount(milk) >= 3 )
+                    if (InventorySystem.instance.GetAvailableCount(milk) >= GetMilkPerButter())
                     {
                         foreach (var o in GameObject.FindGameObjectsWithTag("ButterMakerShaderTag"))
                         {

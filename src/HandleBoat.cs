@@ -94,9 +94,9 @@ public class HandleBoat : Interactible
         interaction.inv.Remove(interactionRequirements);
         // Depends on the fixed player hierarchy: four parents up from the interaction object, then
         // child index 1 is what gets attached to the boat.
-        Transform transform1 = interaction.transform.parent.parent.parent.parent.GetChild(1);
-        transform1.SetParent(transform);
-        transform1.position = transform.position + Vector3.up * 2f;
+        Transform playerHolder = interaction.transform.parent.parent.parent.parent.GetChild(1);
+        playerHolder.SetParent(transform);
+        playerHolder.position = transform.position + Vector3.up * 2f;
         
         UIController.ActivateCreditsState();
 

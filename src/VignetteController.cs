@@ -23,9 +23,8 @@ public class VignetteController : MonoBehaviour {
         var lowHealthEffect = Mathf.Lerp(0, lowHealthIntensity, 1 - _healthManager.health / (_healthManager.maxHealth * lowHealthThreshold));
 
         var damageEffect = 0f;
-        var t = _step;
 
-        if (t >= 0 && t < 1) {
+        if (_step >= 0 && _step < 1) {
             _step += Time.deltaTime * speed;
             damageEffect = curve.Evaluate(_step) * damageMaxIntensity;
         }

@@ -267,10 +267,10 @@ public class WeaponSway : MonoBehaviour {
 
         
         if (sprinting) {
-            // counterADS climbs toward 1 faster at higher speed, blending into the sprint pose.
-            transform.localRotation = Quaternion.Lerp(transform.localRotation, Quaternion.Euler(_sprintOffsetRot), counterADS);
-            if (counterADS < 1) {
-                counterADS += 0.05f * (rb.velocity.magnitude / 10);
+            // counterSprint climbs toward 1 faster at higher speed, blending into the sprint pose.
+            transform.localRotation = Quaternion.Lerp(transform.localRotation, Quaternion.Euler(_sprintOffsetRot), counterSprint);
+            if (counterSprint < 1) {
+                counterSprint += 0.05f * (rb.velocity.magnitude / 10);
             } else {
                 counterNormal = 0;
             }
@@ -283,12 +283,12 @@ public class WeaponSway : MonoBehaviour {
                 transform.localRotation = Quaternion.Lerp(Quaternion.Euler(_sprintOffsetRot), _startQuaternion, counterNormal);
                 counterNormal += 0.05f;
                 if (counterNormal >= 0.8f) {
-                    counterADS = 0;
+                    counterSprint = 0;
                 }
             }
         }
     }
 
-    private float counterADS;
+    private float counterSprint;
     private float counterNormal = 1;
 }

@@ -124,38 +124,38 @@ public class WeaponSystem : MonoBehaviour {
         // between shots.
         bool fireRateSpec = _timeSinceLastShot > 1 / (fireRate / 60);
         
-        bool canShootY = false;
+        bool canShootInFireMode = false;
 
         switch (curFireMode) {
             case FireMode.SingleFire:
                 // Single and burst fire lock after their shot count is used up until the trigger
                 // is released; full auto never locks.
                 if (_bulletsSinceLastFireModeBlock <= 0) {
-                    canShootY = true;
+                    canShootInFireMode = true;
                 }
                 else if (_bulletsSinceLastFireModeBlock > 0 && !SettingsController.PlayerInput.actions["Shoot"].IsPressed()) {
                     _bulletsSinceLastFireModeBlock = 0;
-                    canShootY = true;
+                    canShootInFireMode = true;
                 }
                 break;
             
             case FireMode.BurstFire:
                 if (_bulletsSinceLastFireModeBlock < bulletsPerBurst) {
-                    canShootY = true;
+                    canShootInFireMode = true;
                 }
                 else if (_bulletsSinceLastFireModeBlock >= bulletsPerBurst && !SettingsController.PlayerInput.actions["Shoot"].IsPressed()) {
                     _bulletsSinceLastFireModeBlock = 0;
-                    canShootY = true;
+                    canShootInFireMode = true;
                 }
                 break;
             
             case FireMode.FullAutoFire:
                 _bulletsSinceLastFireModeBlock = 0;
-                canShootY = true;
+                canShootInFireMode = true;
                 break;
         }
 
-        isShooting = !_isReloading && !_isBetweenReloading && SettingsController.PlayerInput.actions["Shoot"].IsPressed() && ammoEnough && fireRateSpec && animStatesFinished && canShootY;
+        isShooting = !_isReloading && !_isBetweenReloading && SettingsController.PlayerInput.actions["Shoot"].IsPressed() && ammoEnough && fireRateSpec && animStatesFinished && canShootInFireMode;
     }
 
     private void CheckCanReload(bool animStatesFinished) {
