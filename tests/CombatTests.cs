@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using Xunit;
 
-/// <summary>Jobs 3 (round end), 4, 5 and 6: look and move, the rifle, the cows.</summary>
+/// <summary>The round end, looking and moving, the rifle, the cows.</summary>
 public class CombatTests
 {
     private static Transform Holder => GameObject.Find("PlayerHolder").transform;

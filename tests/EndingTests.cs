@@ -7,7 +7,7 @@ using UnityEngine.Rendering.Universal;
 using UnityEngine.UIElements;
 using Xunit;
 
-/// <summary>Jobs 14, 16 and 17: health and death, the boat ending, the tutorial.</summary>
+/// <summary>Health and death, the boat ending, the tutorial.</summary>
 public class EndingTests
 {
     private static Transform Player => GameObject.Find("PlayerHolder").transform;

@@ -3,7 +3,7 @@ using Inventory;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 7–13, 15 and 19: interaction, items, the machines, collectibles and cheat keys.</summary>
+/// <summary>Interaction, items, the machines, collectibles and cheat keys.</summary>
 public class MachineTests
 {
     private static Game Play(string prefs = null)

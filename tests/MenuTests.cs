@@ -2,7 +2,7 @@ using Object = UnityEngine.Object;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1, 2, 3 and 18: main menu, settings, play and rounds, pause menu.</summary>
+/// <summary>The main menu, settings, play and rounds, pause menu.</summary>
 public class MenuTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using Inventory;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The inventory, requirement and health rules the jobs rest on, on the scene's own objects.</summary>
+/// <summary>The inventory, requirement and health rules the game rests on, on the scene's own objects.</summary>
 public class RuleTests
 {
     private static Item NewItem(string id)

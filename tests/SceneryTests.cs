@@ -2,7 +2,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 20, 21 and 22: scenery, the UGUI settings panel and dropdown sample, input validators.</summary>
+/// <summary>Scenery, the UGUI settings panel and dropdown sample, input validators.</summary>
 public class SceneryTests
 {
     [Fact]
